@@ -1262,6 +1262,7 @@ public class AppStateGame : State<ApplicationManager>
         circle.onSnappedDelegate = () => {
             OnCircleSnapped(new CircleSnappedEventArgs());
         };
+        comboCountSpawner = Instantiate(App.GameControl.ComboCountSpawnerPrefab) as GameObject;
 
         circleCamera = GameObject.FindGameObjectWithTag(
             "CircleCamera").GetComponent<Camera>();

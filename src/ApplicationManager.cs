@@ -105,6 +105,7 @@ public class ApplicationManager : Singleton<ApplicationManager>
 
 
         SendLaunchCount();
+        State.Change(STATE.MENU);
     }
 
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using EvleriaUtil;
 
 public class ComboCountText2 : MonoBehaviour {
 

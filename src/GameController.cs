@@ -151,9 +151,9 @@ public class GameController : GameControllerBase
 
     protected override string OnRequestDecordRankingRecieveData( int data )
     {
-        // With no ranking kind the stored total win count is shown and data is ignored; an
+        // For the win ranking the stored total win count is shown and data is ignored; an
         // unrecognised kind shows "0".
-        if ( GameController.RankingKind == AppStateRanking.KIND.NONE )
+        if ( GameController.RankingKind == AppStateRanking.KIND.WIN )
         {
             return CustomSaveData.save_field.totalWinCount.ToString();
         }
@@ -205,7 +205,7 @@ public class GameController : GameControllerBase
 
     protected override void OnRequestCreateResultLineMessage( Dictionary< string, string> resultDictionary )
     {
-        m_GooglePlusMessage =  App.UI.GetGameMessage(Message.Game_msg.COMMON_SNS_MSG)
+        m_LineMessage =  App.UI.GetGameMessage(Message.Game_msg.COMMON_SNS_MSG)
                              + App.UI.GetGameMessage(Message.Game_msg.ANDROID_URL);
     }
 

@@ -203,6 +203,10 @@ public class GameUI : EX2D_GUIController {
 		arrow.gameObject.SetActive( false );
 		halo.gameObject.SetActive( false ) ;
 		overlaySprite.gameObject.SetActive( false ) ;
+		battleStatus.SetLayout( isMultiPlaying ) ;
+		timeClock.SetLayout( isMultiPlaying ) ;
+		Singleton<BottleUI>.GetInstance().SetLayout( isMultiPlaying ) ;
+		Singleton<BackGroundUI>.GetInstance().SetLayout( isMultiPlaying ) ;
 	}
 
 	/// <summary>

@@ -12,6 +12,7 @@ namespace Telsatix.GameLibrary
 	public interface IStreamFinder
 	{
 		Stream FindStream(string path, StreamAccess streamAccess);
+		bool isReadOnly { get; }
 	}
 
 	public static class StreamFinderExtensionMethods

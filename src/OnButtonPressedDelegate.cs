@@ -1,0 +1,4 @@
+/// <summary>
+/// ボタンが押された時
+/// </summary>
+public delegate void OnButtonPressedDelegate(EX2D_Button button);

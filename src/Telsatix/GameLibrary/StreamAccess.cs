@@ -1,0 +1,12 @@
+/** @file   StreamAccess.cs
+ *  @brief  How a found stream is to be used.
+ */
+
+namespace Telsatix.GameLibrary
+{
+	public enum StreamAccess
+	{
+		Read,
+		Write,
+	}
+}
