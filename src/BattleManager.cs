@@ -11,9 +11,8 @@ public class BattleManager : AppStateGameEventReceiverBase
 {
 	private static BattleManager m_Instance;
 
-	// 最後の対戦結果とスコア (次のゲームまで残る)
+	// 最後の対戦結果 (次のゲームまで残る)
 	public static AppStateResult.KIND LastResult = AppStateResult.KIND.NUM;
-	public static int LastScore;
 
 	public int playerScore;
 	public BlockManager blockManager;
@@ -255,12 +254,10 @@ public class BattleManager : AppStateGameEventReceiverBase
 	private void HandleResultSyncFinished(int playerResultScore, int rivalResultScore)
 	{
 		Singleton<MatchingController>.GetInstance().onResultSyncFinished -= HandleResultSyncFinished;
-		LastScore = playerScore;
-
 		if (!App.GameControl.IsMultiPlaying)
 		{
 			LastResult = AppStateResult.KIND.NUM;
-			ChangeToResult();
+			StartCoroutine(ChangeToResultAfter(0.0f));
 			return;
 		}
 
@@ -314,22 +311,16 @@ public class BattleManager : AppStateGameEventReceiverBase
 		if (result == AppStateResult.KIND.WIN)
 		{
 			GameUI.GetInstance().CreateVictoryEffect();
-			StartCoroutine(ChangeToResultAfter(victoryDisplayTime));
 		}
-		else
-		{
-			ChangeToResult();
-		}
+		StartCoroutine(ChangeToResultAfter(result == AppStateResult.KIND.WIN ? victoryDisplayTime : 0.0f));
 	}
 
+	/// <summary>
+	/// RESULT is entered from a later frame, never from inside the game state's own Update.
+	/// </summary>
 	private System.Collections.IEnumerator ChangeToResultAfter(float seconds)
 	{
 		yield return new WaitForSeconds(seconds);
-		ChangeToResult();
-	}
-
-	private void ChangeToResult()
-	{
 		if (App.State.CurrentStateNo == ApplicationManager.STATE.GAME)
 		{
 			App.State.Change(ApplicationManager.STATE.RESULT);
