@@ -104,8 +104,13 @@ public static class Program
 			Scene.Frame();
 			frame();
 		}
-		Scene.Frame();
-		frame();
+		// A few seconds more, as the app stays open on its result: the rival's result sync may
+		// still ask this side.
+		for (int i = 0; i < 180; i++)
+		{
+			Scene.Frame();
+			frame();
+		}
 
 		CustomSaveData.SaveField save = CustomSaveData.save_field;
 		Console.WriteLine("final state " + App.State.CurrentStateNo);

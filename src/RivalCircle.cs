@@ -72,9 +72,9 @@ public class RivalCircle : Circle
 		Reposition(m_Rotation);
 	}
 
-	// 相手のサークルは誰も並べないので自分で並べる
+	// 相手のサークルは誰も並べないので自分で並べる (not once the game's clean-up destroyed its balls)
 	void LateUpdate() {
-		if (balls != null && balls.Count > 0) {
+		if (balls != null && balls.Count > 0 && balls.First.Value != null) {
 			Reposition(m_Rotation);
 		}
 	}
