@@ -22,12 +22,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, object> answers = new Dictionary<string, object>();
 
 		protected readonly string className;
-
-		public AndroidJavaObject(string className, params object[] args)
-		{
-			this.className = className;
-			Record("<init>", args);
-		}
 		protected AndroidJavaObject(string className, bool isClass) { this.className = className; }
 
 		public static void SetAnswer(string className, string methodName, object value) { answers[className + "#" + methodName] = value; }
@@ -43,15 +37,8 @@ namespace UnityEngine
 		{
 			Calls.Add(new AndroidJavaCall { ClassName = className, Method = method, Args = args ?? new object[0] });
 		}
-
-		public void Call(string methodName, params object[] args) { Record(methodName, args); }
-		public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Answer<T>(methodName); }
 		public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return Answer<T>(methodName); }
-		public T Get<T>(string fieldName) { Record(fieldName, null); return Answer<T>(fieldName); }
-		public void Set<T>(string fieldName, T val) { Record(fieldName, new object[] { val }); }
-		public T GetStatic<T>(string fieldName) { Record(fieldName, null); return Answer<T>(fieldName); }
-		public void SetStatic<T>(string fieldName, T val) { Record(fieldName, new object[] { val }); }
 		public void Dispose() { }
 	}
 

@@ -122,12 +122,6 @@ namespace UnityEngine
 			foreach (Routine r in routines.ToArray())
 				if (ReferenceEquals(r.owner, owner) && r.methodName == methodName) Kill(r);
 		}
-		internal static void Stop(MonoBehaviour owner, IEnumerator body)
-		{
-			foreach (Routine r in routines.ToArray())
-				if (ReferenceEquals(r.owner, owner) && ReferenceEquals(r.body, body)) Kill(r);
-		}
-		internal static void Stop(Coroutine c) { Kill(c.routine); }
 		internal static void StopAll(MonoBehaviour owner)
 		{
 			foreach (Routine r in routines.ToArray())

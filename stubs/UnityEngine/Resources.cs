@@ -27,12 +27,6 @@ namespace UnityEngine
 		public override string ToString() { return text; }
 	}
 
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-	}
-
 	public static class Resources
 	{
 		internal static string folder = "Resources";
@@ -50,7 +44,6 @@ namespace UnityEngine
 		static string Norm(string path) { return path.Replace('\\', '/').Trim('/'); }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (path == null) return null;
@@ -92,19 +85,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			string prefix = Norm(path);
-			List<Object> list = new List<Object>();
-			foreach (KeyValuePair<string, Object> p in registered)
-				if ((prefix.Length == 0 || p.Key == prefix || p.Key.StartsWith(prefix + "/")) && Match(p.Value, systemTypeInstance) != null)
-					list.Add(Match(p.Value, systemTypeInstance));
-			return list.ToArray();
-		}
-		public static void UnloadAsset(Object assetToUnload) { }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
 
 	public static class PlayerPrefs
@@ -117,16 +97,11 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { int v; return ints.TryGetValue(key, out v) ? v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { float v; return floats.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v; return strings.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { Remove(key); ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Remove(key); floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Remove(key); strings[key] = value ?? ""; Save(); }
 		public static bool HasKey(string key) { return ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { Remove(key); Save(); }
-		public static void DeleteAll() { ints.Clear(); floats.Clear(); strings.Clear(); Save(); }
 		static void Remove(string key) { ints.Remove(key); floats.Remove(key); strings.Remove(key); }
 
 		public static void Save()
@@ -160,22 +135,10 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Write(LogType.Log, message); }
-		public static void Log(object message, Object context) { Write(LogType.Log, message); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
-		public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
-		public static void Break() { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
 		static void Write(LogType type, object message)
 		{

@@ -8,7 +8,7 @@ namespace UnityEngine
 	{
 		// Clears everything: all objects (scene and prefabs), pending destroys, coroutines, time,
 		// input, registered resources, PlayerPrefs in memory, the Java call log, and the platform,
-		// screen, language and location settings below (back to their defaults). PlayerPrefs are
+		// screen and location settings below (back to their defaults). PlayerPrefs are
 		// then read from persistentDataPath/PlayerPrefs.json (if present).
 		public static void Reset(string persistentDataPath, string resourcesFolder)
 		{
@@ -21,9 +21,6 @@ namespace UnityEngine
 			Application.dataFolder = persistentDataPath;
 			Platform = RuntimePlatform.Android;
 			IsEditor = false;
-			Language = SystemLanguage.Japanese;
-			QuitRequested = false;
-			OpenedUrls.Clear();
 			Screen.w = 640; Screen.h = 1136;
 			PlayerPrefs.Reload();
 		}
@@ -52,22 +49,12 @@ namespace UnityEngine
 
 		// The key counts as released (Input.GetKeyUp) in the next Step only.
 		public static void KeyUp(KeyCode key) { Input.queuedUp.Add(key); }
-		// Not in the contract: the key counts as pressed (GetKeyDown) in the next Step and held
-		// (GetKey) until KeyUp.
-		public static void KeyDown(KeyCode key) { Input.queuedDown.Add(key); }
 
 		public static void SendApplicationPause(bool paused) { Engine.SendToAll("OnApplicationPause", paused); }
 		public static void SendApplicationQuit() { Engine.SendToAll("OnApplicationQuit", null); }
 
 		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.Android;
 		public static bool IsEditor { get; set; }
-		// Not in the contract: Application.systemLanguage (default Japanese).
-		public static SystemLanguage Language { get; set; } = SystemLanguage.Japanese;
-		// Not in the contract: set by Application.Quit(); Application.OpenURL's addresses.
-		public static bool QuitRequested { get; set; }
-		public static readonly List<string> OpenedUrls = new List<string>();
-
-		public static void SetScreenSize(int width, int height) { Screen.w = width; Screen.h = height; }
 		public static void SetLocation(float latitude, float longitude)
 		{
 			Input.locationService.data.lat = latitude;
