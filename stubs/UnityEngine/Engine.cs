@@ -143,7 +143,7 @@ namespace UnityEngine
 		}
 
 		// The frame
-		static List<MonoBehaviour> LiveBehaviours()
+		static List<MonoBehaviour> LiveBehaviours(bool disabledToo = false)
 		{
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
 			foreach (GameObject go in SceneObjects())
@@ -152,7 +152,7 @@ namespace UnityEngine
 				foreach (Component c in go.components)
 				{
 					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb != null && !mb.destroyed && mb.enabled) list.Add(mb);
+					if (mb != null && !mb.destroyed && (mb.enabled || disabledToo)) list.Add(mb);
 				}
 			}
 			return list;
@@ -197,9 +197,10 @@ namespace UnityEngine
 			ProcessPending();
 		}
 
+		// The application events reach disabled behaviours too, as Unity's do.
 		internal static void SendToAll(string message, object arg)
 		{
-			foreach (MonoBehaviour mb in LiveBehaviours())
+			foreach (MonoBehaviour mb in LiveBehaviours(true))
 				if (!mb.destroyed && mb.go.activeInHierarchy) Messages.Send(mb, message, arg);
 		}
 	}
