@@ -695,12 +695,12 @@ public class Circle : MonoBehaviour {
                 var nextNode = GetNextBallNode(currentNode);
 
                 // Neighbour checks avoid adding the same ball twice when the ring holds only one
-                // ball.
+                // or two balls.
                 if (prevNode != currentNode) {
                     removeBalls.Add(prevNode.Value);
                 }
                 removeBalls.Add(currentNode.Value);
-                if (nextNode != currentNode) {
+                if (nextNode != currentNode && nextNode != prevNode) {
                     removeBalls.Add(nextNode.Value);
                 }
              

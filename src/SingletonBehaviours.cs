@@ -21,7 +21,7 @@ public static class SingletonBehaviours
 		WeakReference weakReference;
 		if(referenceDictionary.TryGetValue(typeof(T), out weakReference))
 		{
-			if(weakReference.Target == null)
+			if(weakReference.Target as T == null)
 			{
 				// The refreshed reference is returned but never written back to the dictionary, so
 				// the stale entry is checked again on every later call.
