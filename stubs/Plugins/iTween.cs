@@ -10,7 +10,6 @@ public class iTween : MonoBehaviour
 {
 	public enum EaseType
 	{
-		linear,
 		easeInQuad,
 		easeOutQuad,
 		easeInCubic,
@@ -24,7 +23,6 @@ public class iTween : MonoBehaviour
 	public enum LoopType
 	{
 		none,
-		loop,
 		pingPong,
 	}
 
@@ -164,10 +162,8 @@ public class iTween : MonoBehaviour
 			float u = t - 1.0f;
 			return 1.0f + (s + 1.0f) * u * u * u + s * u * u;
 		}
-		case EaseType.easeOutExpo:
-			return t >= 1.0f ? 1.0f : 1.0f - MathF.Pow(2.0f, -10.0f * t);
 		default:
-			return t;
+			return t >= 1.0f ? 1.0f : 1.0f - MathF.Pow(2.0f, -10.0f * t);
 		}
 	}
 
