@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): AudioSource, AudioClip, AudioListener and
+// Stand-in for the Unity engine (UnityEngine): AudioSource, AudioClip and
 // ParticleSystem — running clocks only, nothing is heard or drawn.
 using System;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Vector2, Vector3, Vector4.
+// Stand-in for the Unity engine (UnityEngine): Vector2, Vector3.
 using System;
 using System.Globalization;
 
