@@ -11,6 +11,9 @@ public abstract class AppStateGameEventReceiverBase : MonoBehaviour
 		}
 	}
 
+	// The game state registered with; the state has often changed already when this is disabled.
+	AppStateGame		registeredState;
+
 	void OnEnable()
 	{
 		AppStateGame		gameState	= this.GameState;
@@ -19,6 +22,7 @@ public abstract class AppStateGameEventReceiverBase : MonoBehaviour
 		{
 			// Registration is skipped outside the game state, but OnEnableCustom still runs.
 			RegisterEvents(gameState);
+			registeredState	= gameState;
 		}
 
 		OnEnableCustom();
@@ -26,12 +30,13 @@ public abstract class AppStateGameEventReceiverBase : MonoBehaviour
 
 	void OnDisable()
 	{
-		AppStateGame		gameState	= this.GameState;
+		AppStateGame		gameState	= registeredState;
 
 		if (gameState != null)
 		{
-			// Unregisters from whatever game state is current at disable time.
+			// Unregisters from the game state it registered with, even once the state has changed.
 			UnregisterEvents(gameState);
+			registeredState	= null;
 		}
 
 		OnDisableCustom();

@@ -24,7 +24,6 @@ public class BattleManager : AppStateGameEventReceiverBase
 	[SerializeField]
 	private float victoryDisplayTime = 2.0f;
 
-	private AppStateGame m_GameState;
 	private int m_RivalScore;
 	private int[] m_RivalBalls;
 	private int m_SentScore = -1;
@@ -63,7 +62,6 @@ public class BattleManager : AppStateGameEventReceiverBase
 
 	public override void RegisterEvents(AppStateGame gameState)
 	{
-		m_GameState = gameState;
 		gameState.GameReady += HandleGameReady;
 		gameState.GameStarted += HandleGameStarted;
 		gameState.RemovedFromCircle += HandleRemovedFromCircle;
@@ -76,19 +74,6 @@ public class BattleManager : AppStateGameEventReceiverBase
 		gameState.GameStarted -= HandleGameStarted;
 		gameState.RemovedFromCircle -= HandleRemovedFromCircle;
 		gameState.GameCompleted -= HandleGameCompleted;
-		if (m_GameState == gameState)
-		{
-			m_GameState = null;
-		}
-	}
-
-	// The state has often changed already when this is disabled, so the base does not unregister.
-	public override void OnDisableCustom()
-	{
-		if (m_GameState != null)
-		{
-			UnregisterEvents(m_GameState);
-		}
 	}
 
 	/// <summary>

@@ -20,30 +20,15 @@ public class BlockManager : AppStateGameEventReceiverBase
 	public AttackChoco attackRivalChoco;
 
 	private int m_OjamaCount;
-	private AppStateGame m_GameState;
 
 	public override void RegisterEvents(AppStateGame gameState)
 	{
-		m_GameState = gameState;
 		gameState.RemovedFromCircle += HandleRemovedFromCircle;
 	}
 
 	public override void UnregisterEvents(AppStateGame gameState)
 	{
 		gameState.RemovedFromCircle -= HandleRemovedFromCircle;
-		if (m_GameState == gameState)
-		{
-			m_GameState = null;
-		}
-	}
-
-	// The state has often changed already when this is disabled, so the base does not unregister.
-	public override void OnDisableCustom()
-	{
-		if (m_GameState != null)
-		{
-			UnregisterEvents(m_GameState);
-		}
 	}
 
 	/// <summary>
