@@ -33,6 +33,8 @@ public class AnimateTransform : MonoBehaviour
 		// FinishedAnimation.
 		FinishedAnimation			= null;
 		StopAllCoroutines();
+		moving						= false;
+		resizing					= false;
 	}
 
 	/// <summary>

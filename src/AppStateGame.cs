@@ -594,9 +594,9 @@ public class AppStateGame : State<ApplicationManager>
 
             // A drop fires only for a short tap. The touch must end within 0.25 s of the recorded
             // touch-down, and the finger must have moved at most Screen.height / 16 pixels, an
-            // integer division (1136 / 16 = 71). Inertia must also be at or below 0.1. The inertia
+            // integer division (1136 / 16 = 71). Inertia of either direction must also be at or below 0.1. The inertia
             // is zeroed so that the circle does not drift after the drop.
-            if (downTime + 0.25f >= Time.time && (distance <= Screen.height / 16) && (rotateInertia <= 0.1f))
+            if (downTime + 0.25f >= Time.time && (distance <= Screen.height / 16) && (Mathf.Abs(rotateInertia) <= 0.1f))
             {
                 // ドロップ（回転停止のためv=0を明示）
                 rotateInertia = 0;

@@ -174,7 +174,7 @@ public class AttackChoco : MonoBehaviour
 			"from", 0.0f
 			, "to", 1.0f
 			, "time", m_Time
-			, "easetype", iTween.EaseType.easeInSine
+			, "easetype", type
 			, "onupdate", (Action<float>)((v) => {
 				// Two full turns over the flight (v runs 0 to 1, so 720 degrees).
 				transform.position		= Common.Bezier(m_MovePosition, v);

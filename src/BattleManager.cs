@@ -247,12 +247,13 @@ public class BattleManager : AppStateGameEventReceiverBase
 		}
 
 		AppStateResult.KIND result;
-		if (GameController.RivalBurstFlag || GameController.RivalDisconnect
-		    || Singleton<MatchingController>.GetInstance().m_IsRivalDisconnected)
+		// A burst decides only when one side burst (a rival leaving play counts as its burst);
+		// otherwise the scores decide, a gone rival's being its last score from play.
+		if (GameController.RivalBurstFlag && !GameController.PlayerBurstFlag)
 		{
 			result = AppStateResult.KIND.WIN;
 		}
-		else if (GameController.PlayerBurstFlag)
+		else if (GameController.PlayerBurstFlag && !GameController.RivalBurstFlag)
 		{
 			result = AppStateResult.KIND.LOSE;
 		}

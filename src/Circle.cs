@@ -898,7 +898,7 @@ public class Circle : MonoBehaviour {
 
         if (positions.Length % 2 == 0) {
             int posIndex1 = (positions.Length - 1) / 2;
-            int posIndex2 = (positions.Length - 1) / 2 - 1;
+            int posIndex2 = (positions.Length - 1) / 2 + 1;
             if (positions.Length <= 2) {
                 posIndex1 = 0;
                 posIndex2 = 1;

@@ -255,6 +255,7 @@ public class GameController : GameControllerBase
     {
         if ( App.State.CurrentState as AppStateGame != null )
         {
+            BallGenerator.RequestNewCircleData( 0 );
             ( App.State.CurrentState as AppStateGame).OnRetry();
         }
     }

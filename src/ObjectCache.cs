@@ -166,6 +166,7 @@ public class ObjectCache : MonoBehaviour {
 			Destroy(this.objectCache[i]);
 			this.objectCache[i] = null;
 		}
+		this.stackPosition = -1;
 	}
 	#endregion
 }

@@ -94,6 +94,21 @@ public class AppJobTests : GameTest
 		Assert.Empty(Errors);
 	}
 
+	[Fact]
+	public void RetryStartsFromANewRingOfTheFirstStep()
+	{
+		StartSingleGame();
+		Circle first = Get<Circle>(GameState, "circle");
+		// As after an all-clear: the last ring requested is step 1's, of 10 balls.
+		BallGenerator.RequestNewCircleData(1);
+
+		App.GameControl.SendMessage("OnCompleteRetryFadeOut");
+		Circle circle = null;
+		Assert.True(RunUntil(() => (circle = Get<Circle>(GameState, "circle")) != null && circle != first && circle.balls.Count > 0, 3f));
+		Assert.Equal(8, circle.balls.Count);
+		Assert.Empty(Errors);
+	}
+
 	class HighScoreProbe : MonoBehaviour
 	{
 		public int asked;

@@ -13,6 +13,7 @@ public class CircleTests : GameTest
 		public int n, chain;
 		public Ball[] balls;
 		public bool byItem;
+		public Vector3 center;
 	}
 
 	readonly List<Removal> removals = new List<Removal>();
@@ -24,7 +25,7 @@ public class CircleTests : GameTest
 		circle = Get<Circle>(GameState, "circle");
 		Circle.OnRemoveDelegate game = circle.onRemoveDelegate;
 		circle.onRemoveDelegate = (n, balls, center, positions, chain, byItem) => {
-			removals.Add(new Removal { n = n, balls = balls, chain = chain, byItem = byItem });
+			removals.Add(new Removal { n = n, balls = balls, chain = chain, byItem = byItem, center = center });
 			game(n, balls, center, positions, chain, byItem);
 		};
 	}
@@ -77,6 +78,19 @@ public class CircleTests : GameTest
 		Assert.Empty(Flagged(two));
 		Assert.Empty(removals);
 		Assert.Empty(Errors);
+	}
+
+	[Fact]
+	public void TheCentreOfAnEvenRunIsBetweenItsTwoMiddleBalls()
+	{
+		Ball[] ring = Ring(1, 0, 0, 0, 0, 2, 3, 4);
+		circle.Reposition(0f);
+
+		Assert.True(circle.EraseBalls(0, false));
+
+		Vector3 middle = (ring[2].transform.position + ring[3].transform.position) / 2;
+		Vector3 expected = circle.circleCamera.WorldToScreenPoint(middle);
+		Assert.True((Assert.Single(removals).center - expected).magnitude < 0.01f);
 	}
 
 	[Fact]

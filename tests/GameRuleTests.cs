@@ -101,6 +101,34 @@ public class GameRuleTests : GameTest
 	}
 
 	[Fact]
+	public void AShortFlickEitherWayTurnsTheRingAndDropsNothing()
+	{
+		StartGame();
+		foreach (float way in new[] { 1f, -1f })
+		{
+			Ring(8);
+			Set(GameState, "rotateInertia", 0f);
+			// 60 px in 4 frames along the ring, 100 px from its centre.
+			Drag(Enumerable.Range(0, 4).Select(i => new Vector2(320 + 100 * Mathf.Cos(way * i * 0.2f), 488 + 100 * Mathf.Sin(way * i * 0.2f))).ToArray());
+			Assert.True(Mathf.Abs(Get<float>(GameState, "rotateInertia")) >= 3f);
+			Frames(10);
+			Assert.Equal(8, circle.balls.Count);
+		}
+	}
+
+	[Fact]
+	public void TheRivalsShotEasesInCubically()
+	{
+		StartGame();
+		BattleManager.GetInstance().blockManager.ReceiveOjama(1);
+		AttackChoco shot = BattleManager.GetInstance().blockManager.attackRivalChoco;
+		Frames(45);
+		// Half of its 1.5 s flight: an ease-in cubic is at 0.5³ of the path.
+		Vector3 expected = Common.Bezier(Get<Vector3[]>(shot, "m_MovePosition"), 0.125f);
+		Assert.True((shot.transform.position - expected).magnitude < 5f);
+	}
+
+	[Fact]
 	public void RateIsClampedAndFormattedWithOneDecimal()
 	{
 		CustomSaveData.save_field.totalWinCount = 20000;

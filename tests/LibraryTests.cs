@@ -105,6 +105,29 @@ public class LibraryTests : GameTest
 	}
 
 	[Fact]
+	public void ARecordPassesOnlyWhenEveryFilterPassesIt()
+	{
+		MemoryStream stream = new MemoryStream();
+		StreamHandler handler = new StreamHandler(stream, new UTF8Encoding(false));
+		Logger logger = Logging.GetLogger(Unique("filters"));
+		logger.AddHandler(handler);
+		LogFilter noNoise = r => !r.message.Contains("noise");
+		logger.AddFilter(r => !r.message.Contains("secret"));
+		logger.AddFilter(noNoise);
+		handler.AddFilter(r => !r.message.Contains("hidden"));
+		handler.AddFilter(r => !r.message.Contains("quiet"));
+
+		foreach (string message in new[] { "a secret", "a noise", "hidden", "quiet", "plain" })
+		{
+			logger.LogWarning(message);
+		}
+		logger.RemoveFilter(noNoise);
+		logger.LogWarning("noise again");
+
+		Assert.Equal("plain\nnoise again\n", Written(stream, handler));
+	}
+
+	[Fact]
 	public void FileHandlerWritesTheFileAndAppendKeepsIt()
 	{
 		string path = Path.Combine(DataFolder, "log.txt");
@@ -335,6 +358,23 @@ public class LibraryTests : GameTest
 		Assert.False(action.Remove(live, live.Hit));
 		action.Invoke(2);
 		Assert.Equal(new[] { "live1", "closure1", "closure2" }, log);
+		GC.KeepAlive(live);
+	}
+
+	[Fact]
+	public void WeakActionForgetsACollectedSubscriberAfterInvoke()
+	{
+		List<string> log = new List<string>();
+		WeakAction<int> action = new WeakAction<int>();
+		Subscriber live = new Subscriber(log, "live");
+		action.Add(live, live.Hit);
+		AddShortLived(action, log);
+
+		GC.Collect();
+		GC.WaitForPendingFinalizers();
+		GC.Collect();
+		action.Invoke(1);
+		Assert.Single(Get<System.Collections.IEnumerable>(action, "entries"));
 		GC.KeepAlive(live);
 	}
 
@@ -591,6 +631,20 @@ public class LibraryTests : GameTest
 	}
 
 	[Fact]
+	public void AfterFreeMemoryTheCacheIsEmptyAndTopsUpAgain()
+	{
+		ObjectCache cache = Cache(3);
+		cache.InstantiateCache();
+		Assert.True(RunUntil(() => cache.GetComponentsInChildren<HostBehaviour>(true).Length == 3, 1f));
+		cache.FreeMemory();
+		Frames(1);
+
+		GameObject fresh = cache.GetObject();
+		Assert.True(fresh && fresh.activeSelf);
+		Assert.Empty(Errors);
+	}
+
+	[Fact]
 	public void ObjectCacheTopsUpWhenEmptyAndRefusesBadSetups()
 	{
 		ObjectCache cache = Cache(2);
@@ -632,5 +686,20 @@ public class LibraryTests : GameTest
 		Frames(20);
 		Assert.Equal(1, finished);
 		Assert.True(anim.transform.position.x > 10f);
+	}
+
+	[Fact]
+	public void AfterACancelledResizeAMoveAloneFinishes()
+	{
+		AnimateTransform anim = new GameObject("anim").AddComponent<AnimateTransform>();
+		anim.BeginResize(new Vector3(5, 5, 5), 0f, sqr => 2f);
+		Frames(2);
+		anim.CancelAnimation();
+
+		int finished = 0;
+		anim.FinishedAnimation += (s, e) => finished++;
+		anim.BeginMove(new Vector3(100, 0, 0), 0f, sqr => 2f);
+		Frames(20);
+		Assert.Equal(1, finished);
 	}
 }

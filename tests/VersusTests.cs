@@ -163,6 +163,9 @@ public class VersusTests : GameTest, IDisposable
 
 	void Server(int minVersion = 1, double waitLimit = 30)
 	{
+		// The test thread, the server and the rival share the thread pool: with a pool as small as
+		// the cores, a blocked thread delays deliveries by whole seconds of game time.
+		ThreadPool.SetMinThreads(16, 16);
 		m_Server = MatchingServerApp.Start("http://127.0.0.1:0", minVersion, waitLimit);
 		Property.MatchingUrl = m_Server.WebSocketUrl;
 	}
@@ -341,6 +344,22 @@ public class VersusTests : GameTest, IDisposable
 		Assert.Empty(Errors);
 	}
 
+	// Neither burst decides when both rings burst: the synced scores do (equal here).
+	[Fact]
+	public void WhenBothRingsBurstTheScoresDecide()
+	{
+		Rival rival = StartVersus(gameFirst: false);
+		UntilPlaying();
+		rival.Message(0, rival.Balls, ojama: 9);
+		Assert.True(Until(() => rival.FromGame().Any(m => (bool)m["burst"]), 15f));
+		rival.Message(0, rival.Balls, burst: true);
+		Assert.True(Until(() => GameController.RivalBurstFlag));
+		rival.SendResult();
+		Assert.True(Until(() => App.State.CurrentStateNo == STATE.RESULT, 20f));
+		Assert.Equal(AppStateResult.KIND.DRAW, BattleManager.LastResult);
+		Assert.Empty(Errors);
+	}
+
 	[Fact]
 	public void ResultPollingGivesUpAfterItsMaximumAndCountsTheSilentRivalAsGone()
 	{
@@ -356,7 +375,7 @@ public class VersusTests : GameTest, IDisposable
 		Assert.Equal(3, Matching.m_PollingCount);
 		Assert.True(Matching.m_IsRivalDisconnected);
 		Assert.Equal(900, Matching.m_RivalResultScore);
-		Assert.Equal(AppStateResult.KIND.WIN, BattleManager.LastResult);
+		Assert.Equal(AppStateResult.KIND.LOSE, BattleManager.LastResult);
 		Assert.Equal(new[] { 1, 3 }, rival.Seqs());
 		Assert.False(App.UI.Dialog.IsOpen);
 		Assert.Empty(Errors);

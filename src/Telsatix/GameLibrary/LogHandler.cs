@@ -46,7 +46,7 @@ public abstract class LogHandler
             return;
 
         // Apply handler's own filter.
-        if (_filter != null && !_filter(record))
+        if (_filter != null && System.Array.Exists(_filter.GetInvocationList(), f => !((LogFilter)f)(record)))
             return;
 
         Emit(record);

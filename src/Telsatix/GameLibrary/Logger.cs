@@ -118,7 +118,7 @@ public class Logger
             return;
 
         // Apply logger's own filter.
-        if (_filter != null && !_filter(record))
+        if (_filter != null && System.Array.Exists(_filter.GetInvocationList(), f => !((LogFilter)f)(record)))
             return;
 
         foreach (LogHandler handler in _handlers)

@@ -84,7 +84,7 @@ namespace Telsatix.GameLibrary
 			
 			foreach (Entry entry in deadEntries)
 			{
-				entries.Remove(entry);
+				entries.RemoveAll(e => object.ReferenceEquals(e, entry));
 			}
 		}
 		
