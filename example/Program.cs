@@ -2,7 +2,8 @@
 // frames at 60 a second with touches read from standard input, and prints what comes back.
 //   dotnet run --project example -- single|multi|nearby < input.txt
 // Input lines: "down X Y", "move X Y", "up X Y" (one frame each, screen pixels, finger 0),
-// "wait N" (N frames), "escape" (the Android back key), "# comment".
+// "wait N" (N frames), "escape" (the Android back key), "resume" and "retry" (the pause menu's
+// buttons), "# comment".
 // Settings (environment): GAME_DATA_DIR (save data and PlayerPrefs, default ./savedata),
 // MATCHING_URL (default ws://127.0.0.1:5080/ws), GAME_LOCATION ("latitude,longitude").
 using System;
@@ -82,9 +83,20 @@ public static class Program
 				}
 				continue;
 			}
-			if (words[0] == "escape")
+			if (words[0] == "escape" || words[0] == "resume" || words[0] == "retry")
 			{
-				StandInHost.KeyUp(KeyCode.Escape);
+				if (words[0] == "escape")
+				{
+					StandInHost.KeyUp(KeyCode.Escape);
+				}
+				else if (words[0] == "resume")
+				{
+					Scene.Resume();
+				}
+				else
+				{
+					Scene.Retry();
+				}
 				Scene.Frame();
 				frame();
 				continue;

@@ -79,12 +79,17 @@ public class AppJobTests : GameTest
 		Frames(30);
 		Assert.Equal(paused, Get<float>(GameState, "elapsedTime"));
 
-		App.GameControl.SendMessage("OnRequestClosePauseMenu");
+		// The pause menu's buttons, as the scene has them.
+		Scene.Resume();
+		Assert.False(App.UI.PauseMenu.IsOpen);
 		Frames(30);
 		Assert.True(Get<float>(GameState, "elapsedTime") > paused + 0.4f);
 
-		App.GameControl.SendMessage("OnCompleteRetryFadeOut");
-		Assert.True(RunUntil(() => Get<Circle>(GameState, "circle") != null && Get<Circle>(GameState, "circle") != first, 3f));
+		StandInHost.KeyUp(KeyCode.Escape);
+		Scene.Frame();
+		Scene.Retry();
+		Assert.False(App.UI.PauseMenu.IsOpen);
+		Assert.True(RunUntil(() => Get<Circle>(GameState, "circle") != null && Get<Circle>(GameState, "circle") != first, 5f));
 		Assert.True(Get<float>(GameState, "elapsedTime") < 0.1f);
 		Assert.True(first == null);
 
@@ -371,6 +376,8 @@ public class AppJobTests : GameTest
 		Assert.False(bonus.gameObject.activeSelf);
 		Frames(15);
 		Assert.True(bonus.gameObject.activeSelf);
+		// The all-clear effect plays for its 0.5 s before it is removed.
+		Assert.NotEmpty((AutoRemover[])Object.FindObjectsOfType(typeof(AutoRemover)));
 		Assert.True(RunUntil(() => circle.balls.Count == 10, 2f));
 		Assert.True(RunUntil(() => Get<GameObject>(GameUI.GetInstance(), "m_ClearBonusEffect") == null, 3f));
 		Assert.Empty(Errors);
