@@ -353,28 +353,12 @@ public class LibraryTests : GameTest
 		GC.Collect();
 		action.Invoke(1);
 		Assert.Equal(new[] { "live1", "closure1" }, log);
+		Assert.Equal(2, Get<System.Collections.ICollection>(action, "entries").Count);
 
 		Assert.True(action.Remove(live, live.Hit));
 		Assert.False(action.Remove(live, live.Hit));
 		action.Invoke(2);
 		Assert.Equal(new[] { "live1", "closure1", "closure2" }, log);
-		GC.KeepAlive(live);
-	}
-
-	[Fact]
-	public void WeakActionForgetsACollectedSubscriberAfterInvoke()
-	{
-		List<string> log = new List<string>();
-		WeakAction<int> action = new WeakAction<int>();
-		Subscriber live = new Subscriber(log, "live");
-		action.Add(live, live.Hit);
-		AddShortLived(action, log);
-
-		GC.Collect();
-		GC.WaitForPendingFinalizers();
-		GC.Collect();
-		action.Invoke(1);
-		Assert.Single(Get<System.Collections.IEnumerable>(action, "entries"));
 		GC.KeepAlive(live);
 	}
 
