@@ -176,25 +176,19 @@ public class AppJobTests : GameTest
 		game.SendMessage("OnRequestCreateFacebookInfo");
 		Assert.Equal(Common, Facebook.Description);
 
-		CustomSaveData.save_field.nowConsecutiveCount = 1;
-		game.SendMessage("OnRequestCreateResultTwitterMessage", result);
-		Assert.Equal(Lose + Url + "\n#BallRing", game.TwitterMessage);
-		game.SendMessage("OnRequestCreateLineMessage");
-		Assert.Equal(Lose + Url, game.LineMessage);
-		game.SendMessage("OnRequestCreateResultGooglePlusMessage", result);
-		Assert.Equal(Lose + Url, game.GooglePlusMessage);
-		game.SendMessage("OnRequestCreateResultFacebookInfo", result);
-		Assert.Equal(Lose, Facebook.Description);
-
-		CustomSaveData.save_field.nowConsecutiveCount = 2;
-		game.SendMessage("OnRequestCreateResultTwitterMessage", result);
-		Assert.Equal(Win + Url + "\n#BallRing", game.TwitterMessage);
-		game.SendMessage("OnRequestCreateLineMessage");
-		Assert.Equal(Win + Url, game.LineMessage);
-		game.SendMessage("OnRequestCreateResultGooglePlusMessage", result);
-		Assert.Equal(Win + Url, game.GooglePlusMessage);
-		game.SendMessage("OnRequestCreateResultFacebookInfo", result);
-		Assert.Equal(Win, Facebook.Description);
+		// One straight win gives the versus text, two the winning-streak text.
+		foreach (var (streak, text) in new[] { (1, Lose), (2, Win) })
+		{
+			CustomSaveData.save_field.nowConsecutiveCount = streak;
+			game.SendMessage("OnRequestCreateResultTwitterMessage", result);
+			Assert.Equal(text + Url + "\n#BallRing", game.TwitterMessage);
+			game.SendMessage("OnRequestCreateLineMessage");
+			Assert.Equal(text + Url, game.LineMessage);
+			game.SendMessage("OnRequestCreateResultGooglePlusMessage", result);
+			Assert.Equal(text + Url, game.GooglePlusMessage);
+			game.SendMessage("OnRequestCreateResultFacebookInfo", result);
+			Assert.Equal(text, Facebook.Description);
+		}
 		Assert.Empty(Errors);
 	}
 
