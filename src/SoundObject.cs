@@ -132,17 +132,19 @@ public int GetHandle(){
 /// Փx~߂
 /// </summary>
 public void Pause( bool flg ){
-	// Pausing an object that is not playing still sets PAUSE but keeps the earlier saved state, so
-	// resuming restores that state.
+	// Pausing saves the state it leaves (a second pause keeps the first one's), so resuming
+	// restores it, also for a one-shot, whose source never reports playing.
 	if ( flg == true ){
 		//gpĂȂꍇԂ͕ύXȂ
 		if ( IsReady() == true ){
 			return;
 		}
+		// XVoĂԕۑ
+		if ( m_State != STATE.PAUSE ){
+			m_PrevState = m_State;
+		}
 		// Đ
 		if ( m_AudioSource.isPlaying == true ){
-			// XVoĂԕۑ
-			m_PrevState = m_State;
 			// ꎞ~
 			m_AudioSource.Pause();
 		}
@@ -359,7 +361,7 @@ public bool Fade2BGM(string str, AudioClip clip , float fadeTime , float volume,
 	}
 		
 	// gpȂꍇ or QĐꍇ͓̂V
-	if ( IsReady() == false && IsSounKind( kind ) == false){
+	if ( IsReady() == true || IsSounKind( kind ) == false){
 		Release();
 		Init( sound.GetAudioSource(kind));
 		Play( kind, str  , clip, fadeTime , volume , true );

@@ -205,8 +205,18 @@ public class GameRuleTests : GameTest
 		Assert.True(bgm.IsReady());
 		Assert.False(bgm.SetPitch(2f));
 
+		// A BGM cross-fade asked of an unused object starts the clip with a fade-in.
+		SoundObject fresh = new SoundObject();
+		Assert.True(fresh.Fade2BGM("C", AudioClip.Create("C", 30f), 0.5f, 1f, LightSoundManager.SOUND_KIND.BGM_00));
+		Run(fresh, 1);
+		Assert.Equal(SoundObject.STATE.FADE_IN, StateOf(fresh));
+
+		// A one-shot's source never reports playing; over a pause it still plays on and ends.
 		SoundObject se = Sound(LightSoundManager.SOUND_KIND.MAX_BGM_NUM, "S", 0f, false);
-		Run(se, 29);
+		Run(se, 10);
+		se.Pause(true);
+		se.Pause(false);
+		Run(se, 19);
 		Assert.Equal(SoundObject.STATE.PLAY, StateOf(se));
 		Run(se, 2);
 		Assert.True(se.IsReady());
