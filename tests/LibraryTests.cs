@@ -332,6 +332,9 @@ public class LibraryTests : GameTest
 		action.Add(gone, gone.Hit);
 	}
 
+	static int staticHits;
+	static void StaticHit(int value) { staticHits++; }
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	static void AddClosure(WeakAction<int> action, object subscriber, List<string> log)
 	{
@@ -359,6 +362,12 @@ public class LibraryTests : GameTest
 		Assert.False(action.Remove(live, live.Hit));
 		action.Invoke(2);
 		Assert.Equal(new[] { "live1", "closure1", "closure2" }, log);
+
+		// A static method has no target; it is removed like any other handler.
+		action.Add(live, StaticHit);
+		Assert.True(action.Remove(live, StaticHit));
+		action.Invoke(3);
+		Assert.Equal(0, staticHits);
 		GC.KeepAlive(live);
 	}
 

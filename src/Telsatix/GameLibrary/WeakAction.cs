@@ -13,8 +13,8 @@ namespace Telsatix.GameLibrary
 		public WeakReference target;
 		
 		/// <summary>
-		/// Two entries match only when both targets are alive; static methods have a null target,
-		/// which counts as not alive, so they never match.
+		/// Two entries match when their method and target are the same: both targets alive, or both
+		/// null, as static methods have.
 		/// </summary>
 		public override bool Equals(object other)
 		{
@@ -25,7 +25,7 @@ namespace Telsatix.GameLibrary
 			}
 			
 			return method == entry.method
-				&& target.IsAlive && entry.target.IsAlive
+				&& target.IsAlive == entry.target.IsAlive
 				&& target.Target == entry.target.Target;
 		}
 		
