@@ -191,7 +191,7 @@ public class LibraryTests : GameTest
 	[Fact]
 	public void TextAssetStreamFinderReadsRegisteredAndResourceFilesAndRefusesWrites()
 	{
-		StandInHost.RegisterResource("texts/hello.txt", new TextAsset("hello"));
+		StandInHost.RegisterResource("texts/hello", new TextAsset("hello"));
 		TextAssetStreamFinder finder = new TextAssetStreamFinder("texts");
 
 		Assert.Equal("hello", ReadAll(finder.FindInputStream("hello.txt")));
@@ -216,7 +216,7 @@ public class LibraryTests : GameTest
 		File.WriteAllText(Path.Combine(DataFolder, "one", "x.txt"), "one");
 		File.WriteAllText(Path.Combine(DataFolder, "two", "x.txt"), "two");
 		File.WriteAllText(Path.Combine(DataFolder, "two", "y.txt"), "two y");
-		StandInHost.RegisterResource("z.txt", new TextAsset("asset z"));
+		StandInHost.RegisterResource("z", new TextAsset("asset z"));
 
 		CombinedStreamFinder readOnly = new CombinedStreamFinder(true);
 		readOnly.AddFinder(new FileStreamFinder(Path.Combine(DataFolder, "one"), true));

@@ -32,7 +32,7 @@ namespace UnityEngine
 		internal static string folder = "Resources";
 		static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
-		static readonly string[] extensions = { ".txt", ".json", ".bytes", "" };
+		static readonly string[] extensions = { ".txt", ".json", ".bytes" };
 
 		internal static void ResetState(string resourcesFolder)
 		{

@@ -52,9 +52,9 @@ namespace Telsatix.GameLibrary.StreamFinders
 		
 		private string ToAssetPath(string path)
 		{
-			// Rebuilds the path from its folder and file name, so the extension stays in the
-			// resource name.
-			return Path.Combine(Path.GetDirectoryName(path), Path.GetFileName(path));
+			// Rebuilds the path from its folder and file name without the extension, as resource
+			// names have none.
+			return Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path));
 		}
 		#endregion
 		
