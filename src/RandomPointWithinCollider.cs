@@ -17,9 +17,9 @@ public static class RandomPointWithinCollider
         var ySize = UnityEngine.Random.Range(-size.y, size.y);
         var zSize = UnityEngine.Random.Range(-size.z, size.z);
 
-        var localPosition = new Vector3(xSize, ySize, zSize);
+        var localPosition = new Vector3(xSize, ySize, zSize) + Vector3.Scale(col.center, s);
         var rotation      = col.transform.rotation;
-        // The box centre is left out; the offset is taken around transform.position.
+        // The box centre, scaled like the extents, shifts the offset from transform.position.
         var offset        = rotation * localPosition;
 
         var position      = col.transform.position;

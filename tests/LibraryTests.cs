@@ -491,6 +491,12 @@ public class LibraryTests : GameTest
 		Assert.All(points, p => Assert.True(Mathf.Abs(p.x - 10) <= 4.001f && Mathf.Abs(p.y) <= 2.001f && Mathf.Abs(p.z) <= 1.001f, p.ToString()));
 		Assert.Contains(points, p => Mathf.Abs(p.x - 10) > 2.5f);
 		Assert.Contains(points, p => Mathf.Abs(p.y) > 1.2f);
+
+		// The centre (1, 0, 0), scaled to (2, 0, 0) and turned, moves the box 2 up.
+		box.center = new Vector3(1, 0, 0);
+		points = Enumerable.Range(0, 300).Select(i => box.RandomPointWithin()).ToArray();
+		Assert.All(points, p => Assert.True(Mathf.Abs(p.x - 10) <= 4.001f && Mathf.Abs(p.y - 2) <= 2.001f, p.ToString()));
+		Assert.Contains(points, p => p.y > 2.5f);
 	}
 
 	// ---- Job 19: shared singletons
