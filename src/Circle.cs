@@ -378,7 +378,7 @@ public class Circle : MonoBehaviour {
         while (retryMax > 0) {
             // check 2候補選んで被ってたらやり直し
             int swapIndex1 = UnityEngine.Random.Range(1, balls.Count);
-            int swapIndex2 = swapIndex1 + balls.Count / 2 + UnityEngine.Random.Range(-1, 1);
+            int swapIndex2 = swapIndex1 + balls.Count / 2 + UnityEngine.Random.Range(-1, 2);
             swapIndex2 = swapIndex2 % balls.Count;
             if (swapIndex1 == swapIndex2) {
                 retryMax--;
@@ -607,10 +607,10 @@ public class Circle : MonoBehaviour {
         bool removing = false;
 
         // Iterates the count taken at the start, because nodes are removed while walking; the next
-        // node is read after Remove, which still works on a LinkedList because Next is null and
-        // wrap-around uses First.
+        // node is read before Remove, as a removed node's Next is null.
         for (int i = 0; i < count; i++) {
             var ball = currentNode.Value;
+            var nextNode = GetNextBallNode(currentNode);
             if (ball.removing) {
                 removing = true;
                 removingCount = 3;
@@ -629,7 +629,7 @@ public class Circle : MonoBehaviour {
                     Destroy(ball.gameObject);
                 }
             }
-            currentNode = GetNextBallNode(currentNode);
+            currentNode = nextNode;
         }
 
         if (hasRemoved) {
@@ -744,11 +744,10 @@ public class Circle : MonoBehaviour {
                 Ball[] appemdingBalls = new Ball[2];
                 appemdingBalls[0] = prev.Value;
 
-                // Extends the run forward while the id matches. A run already found from an
-                // earlier start is seen again from its later members, but a ball already flagged
-                // is skipped at the top of the loop only on later passes.
+                // Extends the run forward while the id matches, up to a ball already flagged: a
+                // run found from the first ball is met again across the wrap from the last ones.
                 for (int j = 0; j < balls.Count; j++) {
-					if (tempNode.Value.id == currentNode.Value.id) {
+					if (tempNode.Value.id == currentNode.Value.id && !tempNode.Value.removing) {
                         removed = true;
 						tempNode.Value.removing = true;
 						tempNode.Value.removeByItem = removeByItem;

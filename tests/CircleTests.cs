@@ -72,6 +72,13 @@ public class CircleTests : GameTest
 		Assert.Equal(new[] { 0, 1, 2, 3, 4, 9, 10 }, removal.balls.Select(b => System.Array.IndexOf(ring, b)).OrderBy(i => i));
 		Assert.All(removal.balls, b => Assert.Equal(2, b.chainCount));
 
+		// A run from the first ball that goes on from the last is reported once.
+		removals.Clear();
+		Ball[] wrapped = Ring(3, 3, 3, 0, 1, 3);
+		Assert.True(circle.EraseBalls(0, false));
+		Assert.Equal(new[] { 0, 1, 2, 5 }, Flagged(wrapped));
+		Assert.Equal(4, Assert.Single(removals).n);
+
 		removals.Clear();
 		Ball[] two = Ring(0, 0);
 		Assert.False(circle.EraseBalls(0, false));
