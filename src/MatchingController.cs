@@ -412,6 +412,7 @@ public class MatchingController : Singleton<MatchingController>
 	
 	private void FinishSyncResult()
 	{
+		m_IsSyncing = false;
 		App.UI.Dialog.Close();
 		if ( App.GameControl.IsMultiPlaying ) StopCoroutine( "IE_UpdateSyncResult" );
 		
