@@ -66,16 +66,15 @@ public class DropLine : MonoBehaviour
 
         path[2] = end;
 
-        //1/9刻みで更新
+        //1/8刻みで更新
         for(int i = 0; i < 9; i++)
         {
             if(i != 0)
             {
-                per = i/9.0f;
+                per = i/8.0f;
             }
 
-            // per takes 0, 1/9 … 8/9 (about 0.889), and the curve is never sampled at 1; the
-            // LineRenderer needs at least nine positions.
+            // per takes 0, 1/8 … 1, so the nine positions reach the end point.
             pos   = Common.Bezier(path,  per );
             // Fixed depth for every vertex.
             pos.z = 5f;

@@ -95,7 +95,7 @@ public class EX2D_GUIController : MonoBehaviour {
 			}
 
 			// 動く
-			if(mPrevInputPosition != Input.mousePosition )
+			if(Input.GetMouseButton( 0 ) && mPrevInputPosition != Input.mousePosition )
 			{
 				inputPhase = TouchPhase.Moved ;
 			}
@@ -143,12 +143,12 @@ public class EX2D_GUIController : MonoBehaviour {
 			mPrevInputPosition = aInputPosition;
 			OnTouchMoved();
 		}
-		else if(inputPhase == TouchPhase.Ended)
+		else if(inputPhase == TouchPhase.Ended || inputPhase == TouchPhase.Canceled)
 		{
-			// A subclass can veto the click by returning false from OnTouchEnded. The scale reset
-			// still happens either way.
+			// A subclass can veto the click by returning false from OnTouchEnded; a canceled touch
+			// clicks nothing. The scale reset still happens either way.
 			bool CouldMove = OnTouchEnded ();
-			if(CouldMove)
+			if(CouldMove && inputPhase == TouchPhase.Ended)
 			{
 				Ray	ray = GUICamera.ScreenPointToRay( aInputPosition );
 				if ( Physics.Raycast( ray , out hit , 1000f , GUILayerMask.value) )

@@ -463,6 +463,9 @@ public class GameUI : EX2D_GUIController {
 	public void CreateClearBonusEffect(Vector3 pos) {
 		
 		GameObject obj = null ;
+		// A bonus still showing makes way for this one.
+		StopCoroutine( "StartGetScore" ) ;
+		ReleaseClearBonusEffect();
 		m_ClearBonusEffect	= Instantiate( clearBonusEffectPrefab ) as GameObject ;
 		obj = Instantiate( getScoreEffectPrefab ) as GameObject ;
 		if( obj != null ) {
@@ -482,9 +485,7 @@ public class GameUI : EX2D_GUIController {
 			// Stays hidden until StartGetScore shows it 0.2 seconds later.
 			m_GetScoreEffect.gameObject.SetActive( false ) ;
 		}
-		// Calling this again before the coroutine ends replaces m_GetScoreEffect, and the earlier
-		// coroutine then drives the new label.
-		StartCoroutine( StartGetScore() ) ;
+		StartCoroutine( "StartGetScore" ) ;
 	}
 	
 	// スコアの加算表示
@@ -530,7 +531,7 @@ public class GameUI : EX2D_GUIController {
 			"time" , 0.25f   ,
 			"easetype" , iTween.EaseType.easeOutBack ,
 			"onupdate" , (System.Action<float>)( ( float v ) => {
-					m_GetScoreEffect.transform.localPosition	= Vector3.Lerp( basePos , basePos + Vector3.down * 20f , v ) ;
+					m_GetScoreEffect.transform.localPosition	= Vector3.Lerp( basePos , basePos + Vector3.down * 20f , 1.0f - v ) ;
 					m_GetScoreEffect.transform.localScale	= new Vector3( v , v , v ) ;
 			} )
 			)

@@ -151,6 +151,7 @@ public class MacaroonController : MonoBehaviour
         // 違うアニメーションが指定されたら
         if ( m_NowAction != kind || ignoreFlag )
         {
+            ACTION prevAction = m_NowAction;
             m_NowAction = kind;
 
             m_WaitBack = false;
@@ -159,7 +160,7 @@ public class MacaroonController : MonoBehaviour
 
             m_NowAnimationName = GetActionName( m_NowAction );
 
-            if ( m_NowAction != kind )
+            if ( prevAction != kind )
             {
                 m_Animation.CrossFade( m_NowAnimationName );
             }

@@ -21,6 +21,8 @@ public class ParticleEffectAdjust : MonoBehaviour {
 
 		if ( m_Child != null ){
 			for ( int i = 0; i < m_Child.Length; ++i ) {
+				// The list holds the root's own system too, already scaled above.
+				if ( m_Child[ i ] == m_Particle ) continue;
 
 				m_Child[ i ].startSize  = m_Child[ i ].startSize * per;
 				m_Child[ i ].startSpeed = m_Child[ i ].startSpeed * per;
