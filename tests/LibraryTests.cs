@@ -32,7 +32,7 @@ public class LibraryTests : GameTest
 	// The base class deletes DataFolder at the end; these tests run no frame that would make it.
 	public LibraryTests() { Directory.CreateDirectory(DataFolder); }
 
-	// ---- Job 16: logging
+	// ---- logging
 
 	static string Unique(string name) { return Guid.NewGuid().ToString("N") + "." + name; }
 
@@ -163,7 +163,7 @@ public class LibraryTests : GameTest
 		Assert.Equal(new[] { "Log:info", "Warning:custom", "Error:error", "Error:failed" }, console);
 	}
 
-	// ---- Job 17: stream finders
+	// ---- stream finders
 
 	static string ReadAll(Stream stream)
 	{
@@ -237,7 +237,7 @@ public class LibraryTests : GameTest
 		Assert.False(File.Exists(Path.Combine(DataFolder, "one", "w.txt")));
 	}
 
-	// ---- Job 18: library helpers
+	// ---- library helpers
 
 	[Fact]
 	public void ContractThrowsOnlyWhenTheConditionFails()
@@ -499,7 +499,7 @@ public class LibraryTests : GameTest
 		Assert.Contains(points, p => p.y > 2.5f);
 	}
 
-	// ---- Job 19: shared singletons
+	// ---- shared singletons
 
 	[Fact]
 	public void SharedMonoBehaviourFindsCreatesAndInstantiatesOnce()
@@ -578,7 +578,7 @@ public class LibraryTests : GameTest
 		return made.GetInstanceID();
 	}
 
-	// ---- Job 20: object pool
+	// ---- object pool
 
 	ObjectCache Cache(int size, bool withPrefab = true)
 	{
@@ -659,7 +659,7 @@ public class LibraryTests : GameTest
 		Assert.Throws<Exception>(() => Cache(2, false).ReturnObject(new GameObject("stray")));
 	}
 
-	// ---- Job 21: transform animation
+	// ---- transform animation
 
 	[Fact]
 	public void AnimateTransformReachesBothTargetsThenFinishesOnce()

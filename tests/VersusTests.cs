@@ -134,7 +134,7 @@ sealed class Rival : IDisposable
 }
 
 /// <summary>
-/// Versus play (jobs 4, 5, 6) against the matching server stand-in, the test playing the rival.
+/// Versus play against the matching server stand-in, the test playing the rival.
 /// </summary>
 public class VersusTests : GameTest, IDisposable
 {
@@ -223,7 +223,7 @@ public class VersusTests : GameTest, IDisposable
 		return CustomSaveData.save_field;
 	}
 
-	// ---- job 4: random versus
+	// ---- random versus
 
 	[Fact]
 	public void RandomVersusAsOwnerPlaysBothWaysAndWinsWhenTheRivalBursts()
@@ -381,7 +381,7 @@ public class VersusTests : GameTest, IDisposable
 		Assert.Empty(Errors);
 	}
 
-	// ---- job 5: nearby versus
+	// ---- nearby versus
 
 	[Fact]
 	public void NearbyVersusPairsOnlyWithARivalOfTheSameLocationKey()
@@ -406,7 +406,7 @@ public class VersusTests : GameTest, IDisposable
 		Assert.Empty(Errors);
 	}
 
-	// ---- job 6: matching errors
+	// ---- matching errors
 
 	[Theory]
 	[InlineData(Failure.OldVersion)]
