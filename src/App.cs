@@ -144,14 +144,12 @@ public static class App
     public static string GetRateString()
     {
         int rate = GetRate();
-        string rateString = GetRateString(rate);
-        return rateString;
+        return GetRateString(rate);
     }
 
     public static string GetRateString(int score)
     {
-        int wkScore = score;
-        string rateScore = wkScore.ToString();
+        string rateScore = score.ToString();
         int len = rateScore.Length;
 
         // A decimal point goes before the last digit: 15090 becomes "1509.0", and a single digit

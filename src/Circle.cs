@@ -345,8 +345,7 @@ public class Circle : MonoBehaviour {
             currentNode = GetNextBallNode(currentNode);
         }
         ball.transform.parent = transform;
-        var hardDropPosition = ball.transform.position;
-        ball.PlayAddingAnimation(hardDropPosition);
+        ball.PlayAddingAnimation(ball.transform.position);
     }
 
     public void AddBall(int index, Ball ball) {
@@ -359,8 +358,7 @@ public class Circle : MonoBehaviour {
             currentNode = GetNextBallNode(currentNode);
         }
         ball.transform.parent = transform;
-        var hardDropPosition = ball.transform.position;
-        ball.PlayAddingAnimation(hardDropPosition);
+        ball.PlayAddingAnimation(ball.transform.position);
     }
 
     /// <summary>

@@ -29,7 +29,6 @@ public class DropLine : MonoBehaviour
         Vector3 pos     = Vector3.zero;
         Vector3 end     = Position[1];
         Vector3[] path  = new Vector3[3];
-        Ball bal        = null;
 
 		// Without a battle manager or player circle the line is hidden, but the curve is still
 		// computed.
@@ -39,7 +38,6 @@ public class DropLine : MonoBehaviour
 	        if ( BattleManager.GetInstance().playerCircle != null )
 	        {
 	            end = BattleManager.GetInstance().playerCircle.ghostBall.transform.position;
-	            bal = BattleManager.GetInstance().playerCircle.ghostBall;
 
 	            // The line shows only while the ghost ball is active in the hierarchy.
 	            m_LineRender.enabled = BattleManager.GetInstance().playerCircle.ghostBall.gameObject.activeInHierarchy;

@@ -223,9 +223,7 @@ public class GameUI : EX2D_GUIController {
 	public Vector3 GetPlayerCircleFrameScreenPosition() {
 		// These screen positions use Camera.main, not GUICamera, so both cameras must share the
 		// same projection for positions to line up.
-		Vector3	pos	= Camera.main.WorldToScreenPoint( GetPlayerCircleFramePosition() ) ;
-
-		return	pos ;
+		return Camera.main.WorldToScreenPoint( GetPlayerCircleFramePosition() ) ;
 	}
 
 
@@ -241,9 +239,7 @@ public class GameUI : EX2D_GUIController {
 	/// </summary>
 	/// <returns>画面座標</returns>
 	public Vector3 GetRivalCircleFrameScreenPosition() {
-		Vector3	pos = Camera.main.WorldToScreenPoint( GetRivalCircleFramePosition() ) ;
-
-		return	pos ;
+		return Camera.main.WorldToScreenPoint( GetRivalCircleFramePosition() ) ;
 	}
 
 	/// <summary>
@@ -251,9 +247,7 @@ public class GameUI : EX2D_GUIController {
 	/// </summary>
 	/// <returns>画面座標</returns>
 	public Vector3 GetShooterBallScreenPosition() {
-		Vector3	pos = Camera.main.WorldToScreenPoint( ballPosition.transform.position ) ;
-
-		return	pos ;
+		return Camera.main.WorldToScreenPoint( ballPosition.transform.position ) ;
 	}
 
 	/// <summary>
@@ -261,9 +255,7 @@ public class GameUI : EX2D_GUIController {
 	/// </summary>
 	/// <returns>画面座標</returns>
 	public Vector3 GetArrowScreenPosition() {
-		Vector3	pos = Camera.main.WorldToScreenPoint( arrow.transform.position ) ;
-
-		return	pos ;
+		return Camera.main.WorldToScreenPoint( arrow.transform.position ) ;
 	}
 
 	/// <summary>
@@ -271,9 +263,7 @@ public class GameUI : EX2D_GUIController {
 	/// </summary>
 	/// <returns>画面座標</returns>
 	public Vector3 GetScoreLabelScreenPosition() {
-		Vector3	pos = Camera.main.WorldToScreenPoint( scoreLabel.transform.position ) ;
-
-		return	pos ;
+		return Camera.main.WorldToScreenPoint( scoreLabel.transform.position ) ;
 	}
 
 	/// <summary>
@@ -491,8 +481,7 @@ public class GameUI : EX2D_GUIController {
 	// スコアの加算表示
 	private IEnumerator StartGetScore() {
 		bool animationIsEnd	= false ;
-		Vector3	pos	= m_GetScoreEffect.transform.localPosition ;
-		Vector3	basePos	= pos ;
+		Vector3	basePos	= m_GetScoreEffect.transform.localPosition ;
 		
 		// Total run time is about 0.2 + 0.25 + 0.3 + 0.25 + 0.5, roughly 1.5 seconds, before
 		// release.

@@ -94,8 +94,7 @@ public class GooglePlayGameService : Singleton<GooglePlayGameService>
             return false;
         }
 
-        bool rst = native.CallStatic<bool>("isSignedIn");
-        return (rst);
+        return native.CallStatic<bool>("isSignedIn");
     }
 
     // IN

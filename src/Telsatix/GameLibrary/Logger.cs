@@ -65,44 +65,37 @@ public class Logger
 
     public void Log(int level, string message, params object[] args)
     {
-        StackTrace callStack = null;
-        Log(level, message, args, callStack, (Exception)null);
+        Log(level, message, args, null, null);
     }
 
     public void LogDebug(string message, params object[] args)
     {
-        StackTrace callStack = null;
-        Log(10, message, args, callStack, (Exception)null);
+        Log(10, message, args, null, null);
     }
 
     public void LogInfo(string message, params object[] args)
     {
-        StackTrace callStack = null;
-        Log(20, message, args, callStack, (Exception)null);
+        Log(20, message, args, null, null);
     }
 
     public void LogWarning(string message, params object[] args)
     {
-        StackTrace callStack = null;
-        Log(30, message, args, callStack, (Exception)null);
+        Log(30, message, args, null, null);
     }
 
     public void LogError(string message, params object[] args)
     {
-        StackTrace callStack = null;
-        Log(40, message, args, callStack, (Exception)null);
+        Log(40, message, args, null, null);
     }
 
     public void LogCritical(string message, params object[] args)
     {
-        StackTrace callStack = null;
-        Log(50, message, args, callStack, (Exception)null);
+        Log(50, message, args, null, null);
     }
 
     public void LogException(Exception exception, string message, params object[] args)
     {
-        StackTrace callStack = null;
-        Log(40, message, args, callStack, exception);
+        Log(40, message, args, null, exception);
     }
 
     public void Log(int level, string message, object[] args, StackTrace stackTrace, Exception exception)

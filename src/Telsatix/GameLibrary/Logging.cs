@@ -4,7 +4,6 @@
 
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 
 namespace Telsatix.GameLibrary
 {
@@ -84,45 +83,38 @@ public static class Logging
 
     public static void Log(int level, string message, params object[] args)
     {
-        StackTrace callStack = null;
         // The static helpers log through "root", which has no dot and so no parents.
-        GetLogger().Log(level, message, args, callStack, (System.Exception)null);
+        GetLogger().Log(level, message, args, null, null);
     }
 
     public static void LogDebug(string message, params object[] args)
     {
-        StackTrace callStack = null;
-        GetLogger().Log(10, message, args, callStack, (System.Exception)null);
+        GetLogger().Log(10, message, args, null, null);
     }
 
     public static void LogInfo(string message, params object[] args)
     {
-        StackTrace callStack = null;
-        GetLogger().Log(20, message, args, callStack, (System.Exception)null);
+        GetLogger().Log(20, message, args, null, null);
     }
 
     public static void LogWarning(string message, params object[] args)
     {
-        StackTrace callStack = null;
-        GetLogger().Log(30, message, args, callStack, (System.Exception)null);
+        GetLogger().Log(30, message, args, null, null);
     }
 
     public static void LogError(string message, params object[] args)
     {
-        StackTrace callStack = null;
-        GetLogger().Log(40, message, args, callStack, (System.Exception)null);
+        GetLogger().Log(40, message, args, null, null);
     }
 
     public static void LogCritical(string message, params object[] args)
     {
-        StackTrace callStack = null;
-        GetLogger().Log(50, message, args, callStack, (System.Exception)null);
+        GetLogger().Log(50, message, args, null, null);
     }
 
     public static void LogException(System.Exception exception, string message, params object[] args)
     {
-        StackTrace callStack = null;
-        GetLogger().Log(40, message, args, callStack, exception);
+        GetLogger().Log(40, message, args, null, exception);
     }
     //--
 

@@ -36,7 +36,7 @@ namespace Telsatix.GameLibrary
 			{
 				// Logs an error and returns null without caching, so the next call searches again.
 				Debug.LogError(string.Format("Object of `{0}' not found.", typeof(T)));
-				return (T)null;
+				return null;
 			}
 			else 
 			{
