@@ -277,7 +277,7 @@ public class Circle : MonoBehaviour {
         foreach (var ball in balls) {
             // Ids 5 and above are special balls (6 is a blocker and 7 clears its neighbours in
             // EraseBalls); below 5 counts as a normal colour.
-            if (ball.id < 5) {
+            if (ball.id < BallGenerator.COLOR_NUM) {
                 return true;
             }
         }
@@ -440,21 +440,21 @@ public class Circle : MonoBehaviour {
     private bool CheckNeighborChain(LinkedListNode<Ball> node, int id) {
         var next1 = GetNextBallNode(node);
         var prev1 = GetPreviousBallNode(node);
-        if (id < 5 && id == next1.Value.id && id == prev1.Value.id) {
+        if (id < BallGenerator.COLOR_NUM && id == next1.Value.id && id == prev1.Value.id) {
             return true;
         }
 
         next1 = GetNextBallNode(node);
         var next2 = GetNextBallNode(next1);
 
-        if (id < 5 && id == next1.Value.id && id == next2.Value.id) {
+        if (id < BallGenerator.COLOR_NUM && id == next1.Value.id && id == next2.Value.id) {
             return true;
         }
 
         prev1 = GetPreviousBallNode(node);
         var prev2 = GetPreviousBallNode(prev1);
 
-        if (id < 5 && id == prev1.Value.id && id == prev2.Value.id) {
+        if (id < BallGenerator.COLOR_NUM && id == prev1.Value.id && id == prev2.Value.id) {
             return true;
         }
 

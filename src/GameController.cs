@@ -305,12 +305,12 @@ public class GameController : GameControllerBase
                 // maps to Game_msg value 11.
                 string classNum = this.ClassList.Param[ i ].ClassName.Replace( "CLASS_", string.Empty );
 
-                return App.UI.GetGameMessage( (Message.Game_msg)(8 + int.Parse( classNum )) );
+                return App.UI.GetGameMessage( Message.Game_msg.CLASS_0 + int.Parse( classNum ) );
             }
         }
 
         // When no Score is reached, the last index is used instead of a class number: 5 entries
         // give Game_msg value 12.
-        return App.UI.GetGameMessage( (Message.Game_msg)(8 + (this.ClassList.Param.Length - 1)) );
+        return App.UI.GetGameMessage( Message.Game_msg.CLASS_0 + (this.ClassList.Param.Length - 1) );
     }
 }
