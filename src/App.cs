@@ -127,8 +127,8 @@ public static class App
         // Rate = 15000 + 3 × (wins − losses), clamped to 0..50000. For example, 40 wins and 10
         // losses give 15090. Zero is reached at a net of −5000, and 50000 is hit once the net
         // passes +11666.
-        int perCount = CustomSaveData.save_field.totalWinCount - CustomSaveData.save_field.totalLoseCount;
-        int resultRate = 15000 + (perCount * UNIT_RATE);
+        int netWins = CustomSaveData.save_field.totalWinCount - CustomSaveData.save_field.totalLoseCount;
+        int resultRate = 15000 + (netWins * UNIT_RATE);
 
         if (resultRate > 50000)
         {

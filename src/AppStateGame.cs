@@ -266,18 +266,18 @@ public class AppStateGame : State<ApplicationManager>
     }
 
     /// <summary>
-    /// flag selects the rival circle. Thresholds are shared: 25 or more balls is an overflow, 23 or
+    /// isRival selects the rival circle. Thresholds are shared: 25 or more balls is an overflow, 23 or
     /// more is warning level 2, 21 or more is level 1, and fewer is level 0. Only the player circle
     /// bursts, and only when no ball is being added and no animation is playing.
     /// </summary>
-    private void WarningCircle(Circle tempCircle, bool flag)
+    private void WarningCircle(Circle tempCircle, bool isRival)
     {
         if (tempCircle == null)
         {
             return;
         }
 
-        if (flag == false)
+        if (isRival == false)
         {
             // 複数プレイ用は個別（カゴの数の警告方法が違う）
             if (App.GameControl.IsMultiPlaying)
@@ -506,15 +506,15 @@ public class AppStateGame : State<ApplicationManager>
         else if (Input.touchCount > 0)
         {
             Vector2 touchPosition = Input.touches[0].position;
-            Vector2 addTouchPosition = touchPosition - previousTouchPosition;
+            Vector2 touchDelta = touchPosition - previousTouchPosition;
 
             float currentX = (touchPosition.x - circleScreenPosition.x);
             float currentY = (touchPosition.y - circleScreenPosition.y);
 
             // The previous point is rebuilt from this frame's touch delta, not from the stored
             // mouse position used in the editor branch.
-            float previousX = currentX - addTouchPosition.x;
-            float previousY = currentY - addTouchPosition.y;
+            float previousX = currentX - touchDelta.x;
+            float previousY = currentY - touchDelta.y;
 
             currentPosition = new Vector3(currentX, 0, currentY);
             previousPosition = new Vector3(previousX, 0, previousY);
@@ -1137,18 +1137,18 @@ public class AppStateGame : State<ApplicationManager>
 
         if (App.GameControl.IsMultiPlaying)
         {
-            GameObject battleManagerPrefab = Instantiate(App.GameControl.BattleManagerPrefab) as GameObject;
-            if (battleManagerPrefab != null)
+            GameObject battleManagerObject = Instantiate(App.GameControl.BattleManagerPrefab) as GameObject;
+            if (battleManagerObject != null)
             {
-                battleManager = battleManagerPrefab.GetComponent<BattleManager>();
+                battleManager = battleManagerObject.GetComponent<BattleManager>();
             }
         }
         else
         {
-            GameObject battleManagerPrefab = Instantiate(App.GameControl.BattleManagerPrefab) as GameObject;
-            if (battleManagerPrefab != null)
+            GameObject battleManagerObject = Instantiate(App.GameControl.BattleManagerPrefab) as GameObject;
+            if (battleManagerObject != null)
             {
-                battleManager = battleManagerPrefab.GetComponent<BattleManager>();
+                battleManager = battleManagerObject.GetComponent<BattleManager>();
             }
         }
 
@@ -1250,7 +1250,7 @@ public class AppStateGame : State<ApplicationManager>
         circle.transform.position = circlePosition;
         GenerateCircle();
 
-        circle.onHitDeletage = (ball) => {
+        circle.onHitDelegate = (ball) => {
             OnHit(ball);
         };
         circle.onRemoveDelegate = (n, removedBalls, center, positions, chainCount, removeByItem) => {

@@ -68,16 +68,16 @@ public class ApplicationManager : Singleton<ApplicationManager>
     void Start()
     {
         // UI取得
-        string tag = " Portrait";
+        string orientation = " Portrait";
 
-        // The tag keeps its leading space. The root must be named exactly "UI Root (2D) Portrait"
+        // The orientation keeps its leading space. The root must be named exactly "UI Root (2D) Portrait"
         // or "UI Root (2D) Landscape", otherwise UI stays null and App.UI returns null.
         if (App.GameControl.LandscapeMode)
         {
-            tag = " Landscape";
+            orientation = " Landscape";
         }
 
-        GameObject rootObj = GameObject.Find("UI Root (2D)" + tag);
+        GameObject rootObj = GameObject.Find("UI Root (2D)" + orientation);
 
         if (rootObj != null)
         {

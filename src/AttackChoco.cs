@@ -109,8 +109,8 @@ public class AttackChoco : MonoBehaviour
 	public void ApplyBigSize()
 	{
 		App.Sound.PlaySE("ATTACK");
-		var			hitEffectObj	= Instantiate(m_EffectBigSizePrefab) as GameObject;
-		if( hitEffectObj != null ) hitEffectObj.transform.position = this.m_MovePosition[0];
+		var			bigSizeEffectObj	= Instantiate(m_EffectBigSizePrefab) as GameObject;
+		if( bigSizeEffectObj != null ) bigSizeEffectObj.transform.position = this.m_MovePosition[0];
 		// サイズを大きくする
 		m_SizeKind = (SIZE)((int)m_SizeKind + 1);
 		m_OjamaCount++;
@@ -164,7 +164,7 @@ public class AttackChoco : MonoBehaviour
 
 	IEnumerator IE_PlayGrowingAnimation()
 	{
-		bool	flag = false;
+		bool	flightEnded = false;
 		iTween.EaseType type = iTween.EaseType.easeInSine;
 		if(m_RivalFlag)
 		{
@@ -181,12 +181,12 @@ public class AttackChoco : MonoBehaviour
 				transform.rotation		= Quaternion.Euler(0.0f, 0.0f, v * 720.0f);
 			})
 			, "oncomplete", (Action<float>)((v) => {
-				flag = true;
+				flightEnded = true;
 			})
 			));
 		// Waits for the flight to end, then for the game to finish generating, before dropping
 		// pieces.
-		while(!flag){yield return new WaitForEndOfFrame();}
+		while(!flightEnded){yield return new WaitForEndOfFrame();}
 		while (AppStateGame.Instance.waitForGenerating)
 		{
 			yield return new WaitForEndOfFrame();

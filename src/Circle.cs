@@ -21,7 +21,7 @@ public class Circle : MonoBehaviour {
     private float fixRotation;
 
     public delegate void OnHitDelegate(Ball ball);
-    public OnHitDelegate onHitDeletage;
+    public OnHitDelegate onHitDelegate;
 
     public delegate void OnAddDelegate(Ball ball, int ballIndex);
     public OnAddDelegate onAddDelegate;
@@ -599,7 +599,7 @@ public class Circle : MonoBehaviour {
         int count = balls.Count;
         var currentNode = balls.First;
         int chainCount = 0;
-        bool diplayCombo = false;
+        bool displayCombo = false;
         bool removeByItem = false;
         bool removed = false;
         bool removing = false;
@@ -617,7 +617,7 @@ public class Circle : MonoBehaviour {
                     hasRemoved = true;
                     if (chainCount < ball.chainCount) {
                         chainCount = ball.chainCount;
-                        diplayCombo = true;
+                        displayCombo = true;
                     }
                     if (ball.removeByItem) {
                         removeByItem = true;
@@ -650,7 +650,7 @@ public class Circle : MonoBehaviour {
         }
 
         // 連鎖が続かなかったらおじゃま判定
-        if (App.GameControl.IsMultiPlaying && !rivalFlag && !diplayCombo
+        if (App.GameControl.IsMultiPlaying && !rivalFlag && !displayCombo
             && !removed && !hasRemoved && !removing && removingCount <= 0
             && BattleManager.GetInstance().blockManager != null) 
         {
@@ -739,8 +739,8 @@ public class Circle : MonoBehaviour {
 
 				var tempNode = currentNode;
                 var prev = GetPreviousBallNode(tempNode);
-                Ball[] appemdingBalls = new Ball[2];
-                appemdingBalls[0] = prev.Value;
+                Ball[] adjacentBalls = new Ball[2];
+                adjacentBalls[0] = prev.Value;
 
                 // Extends the run forward while the id matches, up to a ball already flagged: a
                 // run found from the first ball is met again across the wrap from the last ones.
@@ -768,10 +768,10 @@ public class Circle : MonoBehaviour {
                     positionList.Clear();
                 }
 
-                appemdingBalls[1] = tempNode.Value;
+                adjacentBalls[1] = tempNode.Value;
                 // Blockers touching either end of a run are cleared with it but keep their own
                 // chain count.
-                foreach (var ball in appemdingBalls) {
+                foreach (var ball in adjacentBalls) {
 				    if (ball.id == 6) {
                         removed = true;
 						ball.removing = true;
@@ -954,8 +954,8 @@ public class Circle : MonoBehaviour {
 
     public void OnHit(Ball ball) {
         Debug.Log("Circle On Hit");
-        if (onHitDeletage != null) {
-            onHitDeletage(ball);
+        if (onHitDelegate != null) {
+            onHitDelegate(ball);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class ComboCountText2 : MonoBehaviour {
 
-    private const string comboDegitBase = "text_combo_num";
+    private const string comboDigitBase = "text_combo_num";
     private const string comboTextBase = "text_combo";
 
 	[SerializeField]
@@ -49,23 +49,23 @@ public class ComboCountText2 : MonoBehaviour {
 		}
         //キッチリと3桁以上表示できるようにするとPSDなどの作成が面倒なので省略
 
-        int op = combo % 10;    // 1の位
-        int ju = (combo / 10) % 10;   // 10の位
+        int ones = combo % 10;    // 1の位
+        int tens = (combo / 10) % 10;   // 10の位
 
-        if (ju > 0) {
+        if (tens > 0) {
             comboCountSprite10.gameObject.SetActive(true);
-            SetSprite(comboCountSprite10, comboDegitBase + ju);
+            SetSprite(comboCountSprite10, comboDigitBase + tens);
         } else {
             comboCountSprite10.gameObject.SetActive(false);
         }
 
-        SetSprite(comboCountSprite1, comboDegitBase + op);
+        SetSprite(comboCountSprite1, comboDigitBase + ones);
 
-        if (op <= 2) {
+        if (ones <= 2) {
             SetSprite(comboSprite, comboTextBase + "01");
-        } else if (op <= 4) {
+        } else if (ones <= 4) {
             SetSprite(comboSprite, comboTextBase + "02");
-        } else if (op <= 6) {
+        } else if (ones <= 6) {
             SetSprite(comboSprite, comboTextBase + "03");
         } else {
             SetSprite(comboSprite, comboTextBase + "04");

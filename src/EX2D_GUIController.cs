@@ -147,8 +147,8 @@ public class EX2D_GUIController : MonoBehaviour {
 		{
 			// A subclass can veto the click by returning false from OnTouchEnded; a canceled touch
 			// clicks nothing. The scale reset still happens either way.
-			bool CouldMove = OnTouchEnded ();
-			if(CouldMove && inputPhase == TouchPhase.Ended)
+			bool clickAllowed = OnTouchEnded ();
+			if(clickAllowed && inputPhase == TouchPhase.Ended)
 			{
 				Ray	ray = GUICamera.ScreenPointToRay( aInputPosition );
 				if ( Physics.Raycast( ray , out hit , 1000f , GUILayerMask.value) )

@@ -149,7 +149,7 @@ public class GameController : GameControllerBase
     protected override void OnRequestCreateMyHighScore()
     {}
 
-    protected override string OnRequestDecordRankingRecieveData( int data )
+    protected override string OnRequestDecodeRankingReceiveData( int data )
     {
         // For the win ranking the stored total win count is shown and data is ignored; an
         // unrecognised kind shows "0".

@@ -56,7 +56,7 @@ public class GameControllerBase : MonoBehaviour
     /// </summary>
     public string DecodeRankingData( int data )
     {
-        return OnRequestDecordRankingRecieveData( data );
+        return OnRequestDecodeRankingReceiveData( data );
     }
 
     // ------------------------------------------------------------------------
@@ -64,7 +64,7 @@ public class GameControllerBase : MonoBehaviour
     protected virtual void OnRequestCreateMyHighScore()
     {}
 
-    protected virtual string OnRequestDecordRankingRecieveData( int data )
+    protected virtual string OnRequestDecodeRankingReceiveData( int data )
     {
         return data.ToString();
     }

@@ -56,7 +56,7 @@ public class GooglePlayGameService : Singleton<GooglePlayGameService>
             "showAchievements");
     }
 
-    public void UnlockAchievement(string achieve_id, float persentage = 100f)
+    public void UnlockAchievement(string achieve_id, float percentage = 100f)
     {
         if (!IsSignedIn()) return;
 

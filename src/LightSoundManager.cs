@@ -177,7 +177,7 @@ public class LightSoundManager : MonoBehaviour
     {
         for (int i = 0; i < m_Sounds.Length; i++)
         {
-            if (!m_Sounds[i].IsReady() && !m_Stopping[i] && m_Sounds[i].IsSounKind(kind))
+            if (!m_Sounds[i].IsReady() && !m_Stopping[i] && m_Sounds[i].IsSoundKind(kind))
             {
                 return i;
             }

@@ -109,8 +109,8 @@ public class MacaroonController : MonoBehaviour
     /// <summary>
     /// クリア
     /// </summary>
-    /// <param name="flag"></param>
-    public void Clear( bool flag = true )
+    /// <param name="resetCostume"></param>
+    public void Clear( bool resetCostume = true )
     {
         m_Costume = COSTUME.NORMAL_00;
 		
@@ -122,7 +122,7 @@ public class MacaroonController : MonoBehaviour
 
         m_NowAnimationName = GetActionName( m_NowAction );
 
-        if ( flag )
+        if ( resetCostume )
             this.SetCostume( COSTUME.NORMAL_00 );
 
         PlayAnim( m_NowAction );
@@ -194,9 +194,9 @@ public class MacaroonController : MonoBehaviour
     }
 
 	// 催促
-	public void SetImpatience( bool flag )
+	public void SetImpatience( bool impatient )
 	{
-		m_ImpatienceFlag = flag;
+		m_ImpatienceFlag = impatient;
 	}
 
     // ------------------------------------------------------------------------

@@ -100,12 +100,12 @@ public class MatchingController : Singleton<MatchingController>
 		webSocket.Initialize();
 
 		// レート取得
-		string rater = App.GetRateString();
-		int indexDot = rater.IndexOf(".");
+		string rateText = App.GetRateString();
+		int indexDot = rateText.IndexOf(".");
 		// The text after the first dot is removed, so "1520.7" becomes the rate 1520; this needs a
 		// dot, because IndexOf returns -1 without one.
-		rater = rater.Remove(indexDot, rater.Length - indexDot);
-		m_Rate = int.Parse(rater);
+		rateText = rateText.Remove(indexDot, rateText.Length - indexDot);
+		m_Rate = int.Parse(rateText);
 		m_Score = App.GetRate();
 		
 		m_InitialBallIds = initialBallIds;

@@ -13,11 +13,11 @@ public static class RandomPointWithinCollider
         // to 3.
         Vector3 size = Vector3.Scale(half, s);
 
-        var xSize = UnityEngine.Random.Range(-size.x, size.x);
-        var ySize = UnityEngine.Random.Range(-size.y, size.y);
-        var zSize = UnityEngine.Random.Range(-size.z, size.z);
+        var x = UnityEngine.Random.Range(-size.x, size.x);
+        var y = UnityEngine.Random.Range(-size.y, size.y);
+        var z = UnityEngine.Random.Range(-size.z, size.z);
 
-        var localPosition = new Vector3(xSize, ySize, zSize) + Vector3.Scale(col.center, s);
+        var localPosition = new Vector3(x, y, z) + Vector3.Scale(col.center, s);
         var rotation      = col.transform.rotation;
         // The box centre, scaled like the extents, shifts the offset from transform.position.
         var offset        = rotation * localPosition;

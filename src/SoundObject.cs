@@ -180,7 +180,7 @@ public bool IsReady(){
 /// ReLXgp
 /// @kindĂȂBSȂ炿񂸂Kv
 /// </summary>
-public bool IsSounKind( LightSoundManager.SOUND_KIND kind ){
+public bool IsSoundKind( LightSoundManager.SOUND_KIND kind ){
 	if ( m_SoundKind == kind ){
 		// ĂBSȂꍇȂǁB
 		return true;
@@ -277,7 +277,7 @@ public bool Stop( LightSoundManager.SOUND_KIND kind,float fadeTime ){
 	}
 
 	// ReLXgp
-	if ( IsSounKind( kind ) == false ){
+	if ( IsSoundKind( kind ) == false ){
 		return false;
 	}
 
@@ -361,7 +361,7 @@ public bool Fade2BGM(string str, AudioClip clip , float fadeTime , float volume,
 	}
 		
 	// gpȂꍇ or QĐꍇ͓̂V
-	if ( IsReady() == true || IsSounKind( kind ) == false){
+	if ( IsReady() == true || IsSoundKind( kind ) == false){
 		Release();
 		Init( sound.GetAudioSource(kind));
 		Play( kind, str  , clip, fadeTime , volume , true );

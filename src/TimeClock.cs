@@ -23,10 +23,10 @@ public class TimeClock : Singleton<TimeClock> {
 		Initialize();
 
 		Vector3 rot = Vector3.zero;
-		float a = (time / GameParams.battleTimeMax) * 360;
+		float angle = (time / GameParams.battleTimeMax) * 360;
 		// One full turn over battleTimeMax, e.g. half the time gives 360 - 180 - 0.5 = 179.5
 		// degrees.
-		rot.z = 360 - a - 0.5f;
+		rot.z = 360 - angle - 0.5f;
 
 		if(m_Sprite != null) {
 			m_Sprite.transform.rotation = Quaternion.Euler(rot); 

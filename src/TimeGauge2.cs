@@ -6,10 +6,10 @@ public class TimeGauge2 : Singleton<TimeGauge2> {
 	public void SetTime(float time){
 		// Texture offset runs from 0 to 0.5 over the full battle time, e.g. a quarter of the time
 		// gives 0.125.
-		float a = (time / GameParams.battleTimeMax) * 0.5f;
+		float offsetX = (time / GameParams.battleTimeMax) * 0.5f;
 
 		Vector2 offset = Vector2.zero;
-		offset.x = a;
+		offset.x = offsetX;
 
 		if(m_Render == null) {
 			m_Render = this.renderer;

@@ -161,9 +161,9 @@ namespace Telsatix.GameLibrary
 				return obj;
 			}
 			
-			foreach (Transform i in obj.transform)
+			foreach (Transform child in obj.transform)
 			{
-				GameObject candidate = GameObjectFind(i.gameObject, name);
+				GameObject candidate = GameObjectFind(child.gameObject, name);
 				if (candidate != null)
 				{
 					return candidate;

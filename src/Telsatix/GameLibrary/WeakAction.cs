@@ -67,9 +67,9 @@ namespace Telsatix.GameLibrary
 			
 			// 呼ばれているうちに List が弄られると見つけるから今まで通り List のコピーを取って回す
 			// あと、 GC の対象になる値を拾わない。 
-			List<EntryBase> invokationList = new List<EntryBase>(entries);
+			List<EntryBase> invocationList = new List<EntryBase>(entries);
 			
-			foreach (Entry entry in invokationList)
+			foreach (Entry entry in invocationList)
 			{
 				if (entry.subscriber.IsAlive)
 				{
